@@ -72,12 +72,14 @@ namespace ZaltaVia
 
          description = null;
 
-         XmlTextReader reader = new XmlTextReader(hxtFileName);
-         // Setting the resolver to null means no DTD or external entity is fetched while the HxT
-         // is loaded.
-         reader.XmlResolver = null;
-         System.Xml.XPath.XPathDocument docNav = new System.Xml.XPath.XPathDocument(reader);
-         reader.Close();
+         System.Xml.XPath.XPathDocument docNav;
+         using (XmlTextReader reader = new XmlTextReader(hxtFileName))
+         {
+            // Setting the resolver to null means no DTD or external entity is fetched while the HxT
+            // is loaded.
+            reader.XmlResolver = null;
+            docNav = new System.Xml.XPath.XPathDocument(reader);
+         }
          System.Xml.XPath.XPathNavigator nav = docNav.CreateNavigator();
          nav = nav.SelectSingleNode("HelpTOC");
          if (nav == null)

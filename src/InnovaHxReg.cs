@@ -97,11 +97,13 @@ namespace ZaltaVia
          startInfo.UseShellExecute = false;
          startInfo.CreateNoWindow = true;
 
-         Process p = Process.Start(startInfo);
-         // Waiting is required because later steps depend on this step having finished.
-         p.WaitForExit();
+         using (Process p = Process.Start(startInfo))
+         {
+            // Waiting is required because later steps depend on this step having finished.
+            p.WaitForExit();
 
-         return p.ExitCode;
+            return p.ExitCode;
+         }
       }
    }
 }

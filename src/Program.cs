@@ -286,16 +286,20 @@ namespace ZaltaVia
 
          String description;
          String[] titles = Globals.ReadTitlesAndDescription(hxtFile, out description);
-         InnovaHxReg.RegisterNamespace(ns, description, mainHxcFile);
+         result = InnovaHxReg.RegisterNamespace(ns, description, mainHxcFile);
+         if (result != 0)
+            return result;
 
          foreach (String title in titles)
          {
             // Each title id from the HxT maps to <id>.HxS in the same folder as the collection.
             String titleFile = Path.Combine(dir, title + ".HxS");
-            InnovaHxReg.RegisterTitle(ns, title, titleFile);
+            result = InnovaHxReg.RegisterTitle(ns, title, titleFile);
+            if (result != 0)
+               return result;
          }
 
-         InnovaHxReg.PlugNamespace(ns, Globals.LeadtoolsHelpNS);
+         result = InnovaHxReg.PlugNamespace(ns, Globals.LeadtoolsHelpNS);
 
          return result;
       }
@@ -321,7 +325,7 @@ namespace ZaltaVia
          Globals.CheckAllFilesOk(collectionFiles);
          // Unplugging happens before unregistering so the main namespace no longer refers to this
          // one.
-         InnovaHxReg.UnplugNamespace(ns, Globals.LeadtoolsHelpNS);
+         result |= InnovaHxReg.UnplugNamespace(ns, Globals.LeadtoolsHelpNS);
          String hxtFile = Path.Combine(dir, ns + ".HxT");
 
          String description;
@@ -330,14 +334,14 @@ namespace ZaltaVia
          foreach (String title in titles)
          {
             String titleFile = Path.Combine(dir, title + ".HxS");
-            InnovaHxReg.UnregisterTitle(ns, title, titleFile);
+            result |= InnovaHxReg.UnregisterTitle(ns, title, titleFile);
          }
 
-         InnovaHxReg.UnregisterNamespace(ns, description, mainHxcFile);
+         result |= InnovaHxReg.UnregisterNamespace(ns, description, mainHxcFile);
 
          // This succeeds only once nothing is left in the main namespace; otherwise it leaves the
          // main namespace in place.
-         UnregisterMainCollection();
+         result |= UnregisterMainCollection();
 
          return result;
       }
@@ -371,12 +375,12 @@ namespace ZaltaVia
                if (plug)
                {
                   Console.WriteLine("Found, plugging main collection into this MSDN");
-                  InnovaHxReg.PlugNamespace(Globals.LeadtoolsHelpNS, Msdn.Namespaces[i]);
+                  result |= InnovaHxReg.PlugNamespace(Globals.LeadtoolsHelpNS, Msdn.Namespaces[i]);
                }
                else
                {
                   Console.WriteLine("Found, unplugging main collection into this MSDN");
-                  InnovaHxReg.UnplugNamespace(Globals.LeadtoolsHelpNS, Msdn.Namespaces[i]);
+                  result |= InnovaHxReg.UnplugNamespace(Globals.LeadtoolsHelpNS, Msdn.Namespaces[i]);
                }
             }
             else
@@ -535,6 +539,7 @@ namespace ZaltaVia
             if (rk != null)
             {
                installRoot = rk.GetValue("RootDir").ToString();
+               rk.Close();
                searchfile = Path.Combine(installRoot, "Help");
                searchfile = Path.Combine(searchfile, chmfile);
             }

@@ -20,6 +20,7 @@ namespace ZaltaVia.Tests
 
             Assert.Equal(0, m.Run("/umsdn"));
             Assert.DoesNotContain("Leadtools.Help", m.List("MS.VSIPCC.v90", "PlugIns"));
+            Assert.Equal(1, m.Run("/umsdn"));
          }
       }
 

@@ -96,16 +96,22 @@ namespace ZaltaVia.Tests
             Assert.Equal(0, m.Run(String.Format("/ucol:{0}", hxc)));
             Assert.False(m.Registered("Col"));
             Assert.False(m.Registered(Main));
+            Assert.Equal(1, m.Run(String.Format("/ucol:{0}", hxc)));
          }
       }
 
       [Fact]
-      public void RColOfMissingFileExitsOne()
+      public void RColExitsOneOnMissingFileOrFailedStep()
       {
          using (Machine m = new Machine())
          {
             Assert.Equal(1, m.Run("/rcol:nowhere/Col.HxC"));
             Assert.Contains("nowhere/Col.HxC", m.Output);
+
+            // A namespace with a space reaches the tool as two arguments, and the tool refuses them.
+            m.WriteCollection(m.HelpDir, Main);
+            Assert.Equal(1, m.Run(String.Format("/rcol:{0}", m.WriteCollection(Path.Combine(m.Root, "col"), "My Col"))));
+            Assert.DoesNotContain("Plug in namespace", m.Output);
          }
       }
    }
