@@ -54,7 +54,7 @@ namespace ZaltaVia
       {
          ParseCommandLine(args);
 
-         int result = 0;
+         int result = Globals.SuccessCode;
 
          switch (_cl)
          {
@@ -211,7 +211,7 @@ namespace ZaltaVia
       {
          Console.WriteLine("Registering main collection...");
 
-         int result = 0;
+         int result = Globals.SuccessCode;
          String dir = Globals.GetMainLeadtoolsHelpPath();
          String[] collectionFiles = Globals.GetCollectionFiles(dir, Globals.LeadtoolsHelpNS);
          Globals.CheckAllFilesOk(collectionFiles);
@@ -238,11 +238,11 @@ namespace ZaltaVia
       {
          Console.WriteLine("Unregistering main collection...");
 
-         int result = 0;
+         int result = Globals.SuccessCode;
 
          bool isEmpty;
          if (!Help.IsNamespaceRegistered(Globals.LeadtoolsHelpNS, out isEmpty))
-            return 0;
+            return Globals.SuccessCode;
 
          if (isEmpty)
          {
@@ -269,10 +269,10 @@ namespace ZaltaVia
          if (!File.Exists(mainHxcFile))
             throw new Exception(String.Format("Could not fine file '{0}'", mainHxcFile));
 
-         int result = 0;
+         int result = Globals.SuccessCode;
 
          result = RegisterMainCollection();
-         if (result != 0)
+         if (result != Globals.SuccessCode)
             return result;
 
          String dir = Path.GetDirectoryName(mainHxcFile);
@@ -287,7 +287,7 @@ namespace ZaltaVia
          String description;
          String[] titles = Globals.ReadTitlesAndDescription(hxtFile, out description);
          result = InnovaHxReg.RegisterNamespace(ns, description, mainHxcFile);
-         if (result != 0)
+         if (result != Globals.SuccessCode)
             return result;
 
          foreach (String title in titles)
@@ -295,7 +295,7 @@ namespace ZaltaVia
             // Each title id from the HxT maps to <id>.HxS in the same folder as the collection.
             String titleFile = Path.Combine(dir, title + ".HxS");
             result = InnovaHxReg.RegisterTitle(ns, title, titleFile);
-            if (result != 0)
+            if (result != Globals.SuccessCode)
                return result;
          }
 
@@ -316,7 +316,7 @@ namespace ZaltaVia
          if (!File.Exists(mainHxcFile))
             throw new Exception(String.Format("Could not fine file '{0}'", mainHxcFile));
 
-         int result = 0;
+         int result = Globals.SuccessCode;
 
          String dir = Path.GetDirectoryName(mainHxcFile);
          String ns = Path.GetFileNameWithoutExtension(mainHxcFile);
@@ -356,12 +356,12 @@ namespace ZaltaVia
          else
             Console.WriteLine("Unplugging main collection into MSDN");
 
-         int result = 0;
+         int result = Globals.SuccessCode;
 
          if (plug)
          {
             result = RegisterMainCollection();
-            if (result != 0)
+            if (result != Globals.SuccessCode)
                return result;
          }
 
@@ -395,7 +395,7 @@ namespace ZaltaVia
       /// <returns>Return 0 if successful, !0 if an error occured</returns>
       int ViewHelp()
       {
-         int result = 0;
+         int result = Globals.SuccessCode;
          result = DExplore.View(_argument);
          return result;
       }
@@ -405,7 +405,7 @@ namespace ZaltaVia
       /// <returns>Return 0 if specified MSDN is installed, !0 if it's not</returns>
       int CheckMsdn()
       {
-         int result = 0;
+         int result = Globals.SuccessCode;
 
          String version = _argument;
 
@@ -423,7 +423,7 @@ namespace ZaltaVia
 
          bool found = MyRegistry.IsSoftwareKeyFound(Msdn.SoftwareKeys[index]);
          if (!found)
-            result = 1;
+            result = Globals.ErrorCode;
 
          return result;
       }
@@ -433,7 +433,7 @@ namespace ZaltaVia
       /// <returns>Return 0 if successful, !0 if an error occured</returns>
       int ViewAlt()
       {
-         int result = 0;
+         int result = Globals.SuccessCode;
 
          // This is the fallback page opened when no link entry matches or Document Explorer cannot
          // be used.
@@ -453,7 +453,7 @@ namespace ZaltaVia
             System.Xml.XmlDocument doc = new System.Xml.XmlDocument();
             doc.XmlResolver = null;
             String file = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonProgramFiles), @"LEADTOOLS\Help");
-            file = Path.Combine(file, "Help2Links.xml");
+            file = Path.Combine(file, Globals.Help2Links);
             file = file.Replace(".xml", ext + ".xml");
             doc.Load(file);
             System.Xml.XmlNodeList nodes = doc.SelectNodes("//TopicKeyword");
@@ -511,7 +511,7 @@ namespace ZaltaVia
       /// <returns>Return 0 if successful, !0 if an error occured</returns>
       int ViewChm()
       {
-         int result = 0;
+         int result = Globals.SuccessCode;
 
          try
          {
