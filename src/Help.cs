@@ -16,7 +16,7 @@ namespace ZaltaVia
          isEmpty = true;
          bool result = false;
 
-         MSHelpServices.IHxRegistryWalker registryWalker = new HxRegistryWalkerClass();
+         IHxRegistryWalker registryWalker = new HxRegistryWalkerClass();
          IHxRegNamespaceList nsList = registryWalker.get_RegisteredNamespaceList(String.Empty);
          // The namespace list is 1-based, and the loop stops at the first matching name.
          for (int i = 1; i <= nsList.Count && !result; i++)

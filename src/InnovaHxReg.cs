@@ -23,8 +23,7 @@ namespace ZaltaVia
          // Description and collection are quoted so values with spaces stay one argument; the
          // namespace is not quoted, so it must not contain spaces.
          String arguments = String.Format("/R /N /Q /Namespace:{0} /Description:\"{1}\" /Collection:\"{2}\"", ns, description, collection);
-         int result = Run(arguments, directory);
-         return result;
+         return Run(arguments, directory);
       }
 
       public static int UnregisterNamespace(string ns, string description, string collection)
@@ -32,8 +31,7 @@ namespace ZaltaVia
          Console.WriteLine(String.Format("Unregistering namespace. Namespace: {0}, Description: {1}, Collection: {2}", ns, description, collection));
          String directory = Path.GetDirectoryName(collection);
          String arguments = String.Format("/U /N /Q /Namespace:{0} /Description:\"{1}\" /Collection:\"{2}\"", ns, description, collection);
-         int result = Run(arguments, directory);
-         return result;
+         return Run(arguments, directory);
       }
 
       /// <summary>
@@ -45,8 +43,7 @@ namespace ZaltaVia
          Console.WriteLine(String.Format("Registering title. Namespace: {0}, Title: {1}, File: {2}", ns, title, titleFile));
          String directory = Path.GetDirectoryName(titleFile);
          String arguments = String.Format("/R /T /Q /Namespace:{0} /id:\"{1}\" /langid:1033 /helpfile:\"{2}\"", ns, title, titleFile);
-         int result = Run(arguments, directory);
-         return result;
+         return Run(arguments, directory);
       }
 
       public static int UnregisterTitle(string ns, string title, string titleFile)
@@ -54,8 +51,7 @@ namespace ZaltaVia
          Console.WriteLine(String.Format("Unregistering title. Namespace: {0}, Title: {1}, File: {2}", ns, title, titleFile));
          String directory = Path.GetDirectoryName(titleFile);
          String arguments = String.Format("/U /T /Q /Namespace:{0} /id:\"{1}\" /langid:1033 /helpfile:\"{2}\"", ns, title, titleFile);
-         int result = Run(arguments, directory);
-         return result;
+         return Run(arguments, directory);
       }
 
       /// <summary>
@@ -68,16 +64,14 @@ namespace ZaltaVia
          // The destination goes in the product slot and the source in the plug-in slot, so the
          // argument order here is reversed from the parameter order.
          String arguments = String.Format("/R /P /Q /ProductNamespace:{0} /ProductHxt:_DEFAULT /Namespace:{1} /Hxt:_DEFAULT", dest, src);
-         int result = Run(arguments, null);
-         return result;
+         return Run(arguments, null);
       }
 
       public static int UnplugNamespace(string src, string dest)
       {
          Console.WriteLine(String.Format("Unplug in namespace. Source: {0}, Destination: {1}", src, dest));
          String arguments = String.Format("/U /P /Q /ProductNamespace:{0} /ProductHxt:_DEFAULT /Namespace:{1} /Hxt:_DEFAULT", dest, src);
-         int result = Run(arguments, null);
-         return result;
+         return Run(arguments, null);
       }
 
       /// <summary>

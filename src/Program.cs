@@ -269,9 +269,7 @@ namespace ZaltaVia
          if (!File.Exists(mainHxcFile))
             throw new Exception(String.Format("Could not fine file '{0}'", mainHxcFile));
 
-         int result = Globals.SuccessCode;
-
-         result = RegisterMainCollection();
+         int result = RegisterMainCollection();
          if (result != Globals.SuccessCode)
             return result;
 
@@ -395,9 +393,7 @@ namespace ZaltaVia
       /// <returns>Return 0 if successful, !0 if an error occured</returns>
       int ViewHelp()
       {
-         int result = Globals.SuccessCode;
-         result = DExplore.View(_argument);
-         return result;
+         return DExplore.View(_argument);
       }
       #endregion
 
@@ -471,8 +467,7 @@ namespace ZaltaVia
          }
          catch (Exception)
          {
-            result = Globals.ErrorCode;
-            return result;
+            return Globals.ErrorCode;
          }
          #endregion
 
@@ -560,8 +555,7 @@ namespace ZaltaVia
          }
          catch
          {
-            result = Globals.ErrorCode;
-            return result;
+            return Globals.ErrorCode;
          }
       
          return result;
